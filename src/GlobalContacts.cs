@@ -303,9 +303,10 @@ namespace DM550_NOLCD
 
                         count = 0;
                         // Cuts the line just before its sixth comma, so only the first six fields
-                        // go into the image. Each record ends with a single LF (0x0a) rather than
+                        // go into the image; a line with fewer than six commas, such as a blank
+                        // row, is left out. Each record ends with a single LF (0x0a) rather than
                         // CRLF.
-                        for (int j = 0; j < 200; j++)
+                        for (int j = 0; j < lAllLines[i].Length; j++)
                         {
                             if (lAllLines[i][j] == ',') count++;
                             if (count == 6)
@@ -379,7 +380,11 @@ namespace DM550_NOLCD
             }
             catch (Exception lEx)
             {
-                MessageBox.Show("");
+                // A frame that can't be filled is not sent, and the write ends; the caller then
+                // closes the port.
+                MessageBox.Show(lEx.Message);
+                pParentWin.flgComState = 0;
+                return;
             }
             try
             {
@@ -390,7 +395,8 @@ namespace DM550_NOLCD
             }
             catch (Exception lEx)
             {
-                MessageBox.Show("");
+                MessageBox.Show(lEx.Message);
+                pParentWin.flgComState = 0;
             }
         }
         private void btnWriteGlobal_Click(object sender, EventArgs e)
@@ -441,9 +447,11 @@ namespace DM550_NOLCD
             }
             catch (Exception lEx)
             {
-                // Any exception while setting up or opening the port closes it and reports a port
-                // error.
+                // Any exception while setting up, opening or writing to the port closes it, puts
+                // back the button and the state, and reports a port error.
                 pParentWin.Comm.Close();
+                btnWriteGlobal.Enabled = true;
+                pParentWin.flgComState = 0;
                 if (pParentWin.flgLanguage == 0)
                     MessageBox.Show("串口错误！");
                 else if (pParentWin.flgLanguage == 1)

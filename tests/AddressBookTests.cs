@@ -102,27 +102,25 @@ namespace DM550_NOLCD.Tests
         }
 
         [Fact]
-        public void ImportBuildsTheImageAndRejectsShortRows()
+        public void ImportBuildsTheImageAndSkipsShortRows()
         {
-            MainForm main = Start(2, "");
-            OpenAddressBook(main, gc =>
-            {
-                Import(gc, Rows);
-                byte[] records = Records();
-                int length = records.Length + 4;
-                Assert.Equal(string.Concat(Rows.Select(r => r + "\r\n")), Find(gc, "txtGlobalContact").Text);
-                Assert.Equal("/" + (length + 1023) / 1024, Find(gc, "labGlobalCnt").Text);
-                Assert.Equal(new byte[] { (byte)(length >> 24), (byte)(length >> 16), (byte)(length >> 8), (byte)length }.Concat(records), gc.allglobal.Take(length));
-            });
+            // A blank row and a row of four fields are left out; a row whose sixth comma lies past 200 characters is kept.
+            string longRow = "4600098,BG98," + new string('李', 250) + ",Beijing,Beijing,China,note";
+            string[] lines = Rows.Concat(new[] { "", "4600099,BG99,Short,Beijing", longRow }).ToArray();
             List<string> messages = new List<string>();
+            MainForm main = Start(2, "");
             using (WhenMessage(messages))
-                for (int language = 0; language < 3; language++)
+                OpenAddressBook(main, gc =>
                 {
-                    ((ComboBox)Find(main, "cboxLanguage")).SelectedIndex = language;
-                    OpenAddressBook(main, gc => Import(gc, Rows[0], "4600099,BG99,Short,Beijing"));
-                }
+                    Import(gc, lines);
+                    byte[] records = Records().Concat(Encoding.GetEncoding("gbk").GetBytes(longRow.Substring(0, longRow.LastIndexOf(',')) + "\n")).ToArray();
+                    int length = records.Length + 4;
+                    Assert.Equal(string.Concat(lines.Select(r => r + "\r\n")), Find(gc, "txtGlobalContact").Text);
+                    Assert.Equal("/" + (length + 1023) / 1024, Find(gc, "labGlobalCnt").Text);
+                    Assert.Equal(new byte[] { (byte)(length >> 24), (byte)(length >> 16), (byte)(length >> 8), (byte)length }.Concat(records), gc.allglobal.Take(length));
+                });
             main.Close();
-            Assert.Equal(new[] { "CSV文件内容有误，请检查CSV文件!", "CSV文件內容有誤，請檢查CSV文件!", "CSV File Invalid!" }, messages);
+            Assert.Empty(messages);
         }
 
         [Fact]
