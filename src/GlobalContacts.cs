@@ -286,13 +286,12 @@ namespace DM550_NOLCD
             openFileDialog.Filter = "Untitled(*.csv)|*.csv";
             if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
-                string filename = openFileDialog.FileName;
                 try
                 {
                     int count = 0;
                     // The file is read as UTF-8 but the image is encoded as GBK below, so names
                     // reach the radio in GBK.
-                    string[] lAllLines = System.IO.File.ReadAllLines(openFileDialog.FileName, Encoding.GetEncoding("utf-8"));
+                    string[] lAllLines = System.IO.File.ReadAllLines(openFileDialog.FileName, utf8);
                     StringBuilder sb1 = new StringBuilder();
                     StringBuilder sb = new StringBuilder();
                     // Starts at 1 to skip the header row.
@@ -340,7 +339,7 @@ namespace DM550_NOLCD
                     if ((globallen + 4) % 1024 != 0) globalcnt++;
                     labGlobalCnt.Text = "/" + globalcnt.ToString();
                 }
-                catch (Exception lEx)
+                catch (Exception)
                 {
                     if (pParentWin.flgLanguage == 0)
                     {
@@ -445,7 +444,7 @@ namespace DM550_NOLCD
                     pParentWin.Comm.Close();
                 }
             }
-            catch (Exception lEx)
+            catch (Exception)
             {
                 // Any exception while setting up, opening or writing to the port closes it, puts
                 // back the button and the state, and reports a port error.
